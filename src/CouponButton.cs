@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class CouponButton : MonoBehaviour
+{
+  public CouponDialog CouponDialog;
+
+  public void OnButtonClicked()
+  {
+    CouponDialog.Show();
+  }
+}
