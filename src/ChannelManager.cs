@@ -38,6 +38,8 @@ public class ChannelManager : MonoBehaviour
 
     public String CurrentPackId;
 
+    public string ShareConfigUrl = "https://img.publisher.example/assets/fl-android/ShareSwitch.json";
+
   public string[] ChannelKeys = new string[] { Baidu, Xiaomi, Vivo, Oppo, Pailedi };
 
   public bool IsShowRevive = true;
@@ -109,7 +111,7 @@ public class ChannelManager : MonoBehaviour
 
   IEnumerator GetShareConfig()
   {
-    string url = "https://img.publisher.example/assets/fl-android/ShareSwitch.json";
+    string url = ShareConfigUrl;
     UnityWebRequest www = UnityWebRequest.Get(url);
     yield return www.SendWebRequest();
     var dict = (Dictionary<string, object>)Json.Deserialize(www.downloadHandler.text);
@@ -230,6 +232,7 @@ public class ChannelManager : MonoBehaviour
         else
         {
             index = CostumeInfoSet.instance.GetIndex(_currentProductId);
+            if (index == -1) return;
             CostumeItemInfo c = CostumeInfoSet.instance.data[index];
             if (c.driver == 0)
                 TalkingDataPlugin.TrackEvent("phill_buy");

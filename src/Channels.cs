@@ -1,0 +1,8 @@
+public enum Channels
+{
+  Baidu,
+  Xiaomi,
+  Vivo,
+  Oppo,
+  Pailedi
+}

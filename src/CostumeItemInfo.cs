@@ -1,0 +1,7 @@
+[System.Serializable]
+public class CostumeItemInfo
+{
+  public string productID;
+  // 0: Phill, 1: Anita
+  public int driver;
+}
