@@ -169,7 +169,7 @@ public static class Program
         target.m.Invoke(target.c, target.m.GetParameters().Select((p, i) => Convert.ChangeType(args[i], p.ParameterType)).ToArray());
         break;
       case "ad":
-        ((Action)(words[1] switch { "click" => ad.ClickAd, "close" => ad.CloseAd, "finish" => ad.FinishVideo, _ => ad.SkipVideo }))();
+        ((Action)(words[1] switch { "click" => ad.ClickAd, "close" => ad.CloseAd, "finish" => ad.FinishVideo, "skip" => ad.SkipVideo, _ => throw new ArgumentException("ad click|close|finish|skip") }))();
         break;
       case "pause":
       case "resume":

@@ -67,7 +67,7 @@ namespace UnityEngine
     public Transform parent { get; private set; }
     public Vector3 position => parent == null ? localPosition : parent.position + localPosition;
     public Vector3 InverseTransformPoint(Vector3 point) => point - position;
-    public IEnumerator GetEnumerator() => children.ToList().GetEnumerator();
+    public IEnumerator GetEnumerator() => children.GetEnumerator();
 
     public void SetParent(Transform newParent, bool worldPositionStays = true)
     {
@@ -183,7 +183,9 @@ namespace UnityEngine
 
     internal static void Wake()
     {
-      foreach (var b in behaviours.ToArray().Where(b => running && !b.awoken && b.gameObject.activeInHierarchy))
+      if (!running)
+        return;
+      foreach (var b in behaviours.ToArray().Where(b => !b.awoken && b.gameObject.activeInHierarchy))
       {
         b.awoken = true;
         Send(b, "Awake");

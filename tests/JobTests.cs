@@ -21,6 +21,7 @@ public class JobTests : IDisposable
   {
     APPub.Paid = false;
     Console.SetOut(console);
+    Directory.Delete(Application.persistentDataPath, true);
   }
 
   static void Start(Channels channel = Channels.Baidu)
