@@ -29,7 +29,8 @@ public class BonusInterstitial : MonoBehaviour
 
     private void OnDestroy()
     {
-        ChannelManager.Instance.checkBonusInterstitialButton = null;
+        if (ChannelManager.Instance)
+            ChannelManager.Instance.checkBonusInterstitialButton = null;
     }
 
     public void OnButtonClicked()
@@ -63,6 +64,8 @@ public class BonusInterstitial : MonoBehaviour
       
             ChannelManager.Instance.ShowInterstitialRewardInfo();
                 TalkingDataPlugin.TrackEvent("main_coin_click");
+            bonusWatched++;
+            PlayerPrefs.SetInt("BonusAdAmount", bonusWatched);
         };
 
         ChannelManager.Instance.ShowInterstitial();

@@ -112,8 +112,10 @@ public class ChannelManager : MonoBehaviour
   IEnumerator GetShareConfig()
   {
     string url = ShareConfigUrl;
-    UnityWebRequest www = UnityWebRequest.Get(url);
+    using UnityWebRequest www = UnityWebRequest.Get(url);
     yield return www.SendWebRequest();
+    if (www.isNetworkError || www.isHttpError)
+      yield break;
     var dict = (Dictionary<string, object>)Json.Deserialize(www.downloadHandler.text);
     IsSwitchOn = int.Parse(dict["ShareSwitch"].ToString()) == 1 ? true : false;
     RemoteSettingManager.IsShowRewardInterstitial = int.Parse(dict[SelectedChannel + "MainSwitch"].ToString()) == 1 ? true : false;

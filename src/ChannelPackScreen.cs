@@ -62,7 +62,8 @@ public class ChannelPackScreen : MonoBehaviour
 
     void OnDestroy()
     {
-        ChannelManager.Instance.InitNativeAd();
+        if (ChannelManager.Instance)
+            ChannelManager.Instance.InitNativeAd();
     }
 
     private void CheckPackStatus()
@@ -103,6 +104,7 @@ public class ChannelPackScreen : MonoBehaviour
                 { continue; }
                 if (!ChannelManager.Instance.isPopUpShown)
                 {
+                    packId = purchasedPackList[i];
                     popupImageRoot.SetActive(true);
                     ChangeButtonSprite(purchasedPackList[i]);
                     ChannelManager.Instance.isPopUpShown = true;
@@ -208,7 +210,7 @@ public class ChannelPackScreen : MonoBehaviour
     IEnumerator GetIconSprite(String url)
     {
         
-            UnityWebRequest www = UnityWebRequestTexture.GetTexture(url);
+            using UnityWebRequest www = UnityWebRequestTexture.GetTexture(url);
             yield return www.SendWebRequest();
 
         if (www.isNetworkError || www.isHttpError)

@@ -2,7 +2,7 @@
 // http(s) and by reading the file for file:// URLs, done at once when it is sent.
 namespace UnityEngine.Networking
 {
-  public class UnityWebRequest
+  public class UnityWebRequest : IDisposable
   {
     static readonly HttpClient client = new HttpClient();
     readonly string url;
@@ -33,6 +33,9 @@ namespace UnityEngine.Networking
       isDone = true;
       return this;
     }
+
+    // The response is already read whole: nothing native is held to release.
+    public void Dispose() { }
   }
 
   public class DownloadHandler

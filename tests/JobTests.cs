@@ -91,7 +91,7 @@ public class JobTests : IDisposable
   }
 
   [Fact]
-  public void BonusAd_TapOnTheAdAddsTheRewardAndBringsTheButtonBack()
+  public void BonusAd_TapOnTheAdAddsTheReward_ButtonComesBackUntilTheLimit()
   {
     Start();
     Run("click BonusInterstitial");
@@ -103,6 +103,11 @@ public class JobTests : IDisposable
     Assert.Equal("50", TextOf("Coins"));
     Assert.Equal("+50", TextOf("Bling"));
     Assert.True(Shown("BonusInterstitial"));
+
+    for (int i = 1; i < RemoteSettingManager.BonusAdLimit; i++)
+      Run("click BonusInterstitial", "ad click");
+    Assert.Equal(250, GameData.Data.Coins);
+    Assert.False(Shown("BonusInterstitial"));
   }
 
   [Fact]
@@ -140,6 +145,24 @@ public class JobTests : IDisposable
     UnityEngine.Object.Instantiate(screen, screen.transform.parent, false);
     Assert.NotSame(screen, ChannelPackScreen.instance);
     Assert.False(Shown("PopUp"));
+  }
+
+  [Fact]
+  public void PackScreen_TheTappedPopupOpensThePackItPictures()
+  {
+    var dated = PurchasePacks.GetAllPacks().Where(p => p.usingDate).ToList();
+    dated.ForEach(p => p.usingDate = false);
+    try
+    {
+      Start();
+      Assert.Equal("popup.weiyaji", Find<Image>("PopUpImage").sprite.name);
+      Run("click PopUpImage");
+      Assert.Equal("pack.weiyaji", ChannelManager.Instance.CurrentPackId);
+    }
+    finally
+    {
+      dated.ForEach(p => p.usingDate = true);
+    }
   }
 
   [Fact]
