@@ -75,7 +75,7 @@ public class BonusInterstitial : MonoBehaviour
     {
        ChannelManager.Instance.RewardVideoCallBack = () =>
          {
-            GameData.AddCoinsByAd( Mathf.Min(100, 100));
+            GameData.AddCoinsByAd(100);
             GameData.Save();
             CoinBlinger.instance.SpawnBling(
                 CoinBlinger.instance.canvasRect.transform.InverseTransformPoint(this.transform.position),

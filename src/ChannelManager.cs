@@ -111,14 +111,13 @@ public class ChannelManager : MonoBehaviour
 
   IEnumerator GetShareConfig()
   {
-    string url = ShareConfigUrl;
-    using UnityWebRequest www = UnityWebRequest.Get(url);
+    using UnityWebRequest www = UnityWebRequest.Get(ShareConfigUrl);
     yield return www.SendWebRequest();
     if (www.isNetworkError || www.isHttpError)
       yield break;
     var dict = (Dictionary<string, object>)Json.Deserialize(www.downloadHandler.text);
-    IsSwitchOn = int.Parse(dict["ShareSwitch"].ToString()) == 1 ? true : false;
-    RemoteSettingManager.IsShowRewardInterstitial = int.Parse(dict[SelectedChannel + "MainSwitch"].ToString()) == 1 ? true : false;
+    IsSwitchOn = int.Parse(dict["ShareSwitch"].ToString()) == 1;
+    RemoteSettingManager.IsShowRewardInterstitial = int.Parse(dict[SelectedChannel + "MainSwitch"].ToString()) == 1;
     RemoteSettingManager.BonusAdLimit = int.Parse(dict[SelectedChannel + "Maincount"].ToString());
     RemoteSettingManager.BonusAdReward = int.Parse(dict[SelectedChannel + "Mainvalue"].ToString());
 
@@ -163,10 +162,10 @@ public class ChannelManager : MonoBehaviour
   public void Init()
   {
     APPub.init(AppId, ChannelKeys[(int)SelectedChannel]); //初始化
-    APPub.PayFailed += new Action<string, string, int, string>(OnPaymentFailed);
-    APPub.PaySuccess += new Action<string, string>(OnPaymentSuccess);
-    APPub.RedeemSuccess += new Action<string, string, Dictionary<string, object>>(OnRedeemSuccess);
-    APPub.RedeemFailed += new Action<string, int, string>(OnRedeemFailed);
+    APPub.PayFailed += OnPaymentFailed;
+    APPub.PaySuccess += OnPaymentSuccess;
+    APPub.RedeemSuccess += OnRedeemSuccess;
+    APPub.RedeemFailed += OnRedeemFailed;
     }
 
   public void StartTransaction()
@@ -453,15 +452,13 @@ public class ChannelManager : MonoBehaviour
 
   void OnApplicationPause(bool pauseStatus)
   {
+    if (!pauseStatus)
     {
-      if (!pauseStatus)
-      {
-        TalkingDataPlugin.SessionStarted("YOUR_TALKINGDATA_SESSION_APP_ID", ChannelKeys[(int)SelectedChannel]);
-      }
-      else
-      {
-        TalkingDataPlugin.SessionStoped();
-      }
+      TalkingDataPlugin.SessionStarted("YOUR_TALKINGDATA_SESSION_APP_ID", ChannelKeys[(int)SelectedChannel]);
+    }
+    else
+    {
+      TalkingDataPlugin.SessionStoped();
     }
   }
 

@@ -303,11 +303,6 @@ namespace UnityEngine
     }
   }
 
-  public static class Mathf
-  {
-    public static int Min(int a, int b) => Math.Min(a, b);
-  }
-
   public static class Random
   {
     static readonly System.Random random = new System.Random();
