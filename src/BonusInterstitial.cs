@@ -109,7 +109,7 @@ public class BonusInterstitial : MonoBehaviour
 
     private void CheckRewardVideo()
     {
-        this.gameObject.SetActive(ChannelManager.Instance.isRewardVideoADAvaliable() && RemoteSettingManager.IsShowRewardInterstitial && bonusWatched < RemoteSettingManager.BonusAdLimit);
+        this.gameObject.SetActive(ChannelManager.Instance.isRewardVideoADAvailable() && RemoteSettingManager.IsShowRewardInterstitial && bonusWatched < RemoteSettingManager.BonusAdLimit);
     }
 
     private void CheckInterstitial()

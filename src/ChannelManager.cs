@@ -325,7 +325,7 @@ public class ChannelManager : MonoBehaviour
     return androidJavaObject.Call<bool>("isIntersitialAvailable");
   }
 
-  public bool isRewardVideoADAvaliable()
+  public bool isRewardVideoADAvailable()
   {
     return androidJavaObject.Call<bool>("isRewardVideoADAvailable");
   }

@@ -69,7 +69,7 @@ public class ChannelPackScreen : MonoBehaviour
     private void CheckPackStatus()
   {
     countDownBg.gameObject.SetActive(false);
-    List<string> purchasedPackList = new List<string>();
+    List<string> availablePackList = new List<string>();
     PurchasePacks.Pack[] packs = PurchasePacks.GetAllPacks();
     for (int i = 0; i < packs.Length; ++i)
     {
@@ -78,7 +78,7 @@ public class ChannelPackScreen : MonoBehaviour
         if (packs[i].isValidOn(DateTime.UtcNow))
         {
           packId = packs[i].productID;
-                    purchasedPackList.Add(packId);
+                    availablePackList.Add(packId);
 
           string text;
           if (packs[i].usingDate)
@@ -90,33 +90,33 @@ public class ChannelPackScreen : MonoBehaviour
             text = string.Format("点击购买超值{0}！", packs[i].title);
           }
 
-          ChannelPackageItem i2 = Instantiate<ChannelPackageItem>(ItemPrefab, root, false);
-          i2.Init(Icons[i], text, packs[i].productID);
+          ChannelPackageItem item = Instantiate<ChannelPackageItem>(ItemPrefab, root, false);
+          item.Init(Icons[i], text, packs[i].productID);
         }
       }
     }
 
-    if (purchasedPackList.Count > 1)
+    if (availablePackList.Count > 1)
     {
-      for(int i = 1; i<purchasedPackList.Count; i++)
+      for(int i = 1; i<availablePackList.Count; i++)
       {
-                if (purchasedPackList[i] == "pack.novice")
+                if (availablePackList[i] == "pack.novice")
                 { continue; }
                 if (!ChannelManager.Instance.isPopUpShown)
                 {
-                    packId = purchasedPackList[i];
+                    packId = availablePackList[i];
                     popupImageRoot.SetActive(true);
-                    ChangeButtonSprite(purchasedPackList[i]);
+                    ChangeButtonSprite(availablePackList[i]);
                     ChannelManager.Instance.isPopUpShown = true;
                 }
             }
         }
-        else if (purchasedPackList.Count == 1)
+        else if (availablePackList.Count == 1)
         {
             if (!ChannelManager.Instance.isPopUpShown)
             {
                 popupImageRoot.SetActive(true);
-                ChangeButtonSprite(purchasedPackList[0]);
+                ChangeButtonSprite(availablePackList[0]);
                 ChannelManager.Instance.isPopUpShown = true;
             }
         }
